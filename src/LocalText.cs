@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+using CommonFramework;
+
+[RequireComponent(typeof(Text))]
+public class LocalText : MonoBehaviour
+{
+  [SerializeField] private int m_localID = -1;
+
+  private void Start()
+  {
+    // -1 means no localized id, so the text set in the editor is left as it is.
+    if( m_localID != -1 )
+    {
+      var localData = LocalTbl.Instance.GetData( m_localID );
+
+      if( localData != null )
+      {
+        GetComponent<Text>().text = localData.Text;
+      }
+    }
+  }
+}
