@@ -1,5 +1,4 @@
 using UnityEngine;
-using TKGame;
 using System.Collections.Generic;
 using System;
 using CommonFramework;

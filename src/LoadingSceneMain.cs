@@ -11,6 +11,7 @@ public sealed class LoadingSceneMain : BaseSceneMain
     {
         Debugger.Log("[LoadingSceneMain] EnterScene");
         DontDestroyGameObjectSingleton<UIManager>.Instance.OpenUI(E_UI_TYPE.UI_LOADING_SCENE);
+        StartCoroutine(ChangeScene());
     }
 
     public override void ExitScene()

@@ -24,6 +24,11 @@ public class StageSceneMain  : BaseSceneMain
     /// </summary>
     private void Init()
     {
+        if (parentObj != null)
+        {
+            parentObj.DoCreate();
+        }
+
         List<GameObject> l_rootObjList = SceneManager.GetSceneByName(DontDestroyGameObjectSingleton<PlayManager>.Instance.CurrentStage.Name).GetRootGameObjects().ToList();
 
         GameObject l_mapObj = l_rootObjList.Find(e => e.name == "Map");
@@ -130,9 +135,9 @@ public class StageSceneMain  : BaseSceneMain
 
     private void OnEventEnterBoss(BaseEvent<E_GAME_EVENT> evt)
     {
-        // Normal stages use BGM_BOSS_1. The final stage, where there is no next stage, uses
-        // BGM_BOSS_2.
-        E_SOUND_NAME l_sound = DontDestroyGameObjectSingleton<PlayManager>.Instance.HasNextStage ? E_SOUND_NAME.BGM_BOSS_1 : E_SOUND_NAME.BGM_BOSS_2;
+        // Normal stages use BGM_BOSS. The final stage, where there is no next stage, uses
+        // BGM_FINAL_BOSS.
+        E_SOUND_NAME l_sound = DontDestroyGameObjectSingleton<PlayManager>.Instance.HasNextStage ? E_SOUND_NAME.BGM_BOSS : E_SOUND_NAME.BGM_FINAL_BOSS;
         DontDestroyGameObjectSingleton<SoundManager>.Instance.PlayBGM(l_sound);
 
         if (m_mapController != null)
@@ -146,7 +151,7 @@ public class StageSceneMain  : BaseSceneMain
     {
         // Only the final boss clear changes the music. On other stages the boss music keeps
         // playing.
-        E_SOUND_NAME l_sound = DontDestroyGameObjectSingleton<PlayManager>.Instance.HasNextStage ? E_SOUND_NAME.NONE : E_SOUND_NAME.BGM_FINALBOSS_CLEAR;
+        E_SOUND_NAME l_sound = DontDestroyGameObjectSingleton<PlayManager>.Instance.HasNextStage ? E_SOUND_NAME.NONE : E_SOUND_NAME.BGM_ENDING;
         if (l_sound != E_SOUND_NAME.NONE) {
             DontDestroyGameObjectSingleton<SoundManager>.Instance.PlayBGM(l_sound);
         }

@@ -65,6 +65,7 @@ public sealed class SystemManager : CommonFramework.BaseSystemManager
   /// </summary>
   protected override void InitSetting()
   {
+    Instance = this;
     Debugger.Log("Unity Version:{0}", Application.unityVersion);
     Debugger.Log("Mono Version:{0}", Environment.Version);
 
@@ -89,6 +90,7 @@ public sealed class SystemManager : CommonFramework.BaseSystemManager
     TableManager.Instance.LoadTbl(typeof(LocalTbl), "table", "Local", false);
     TableManager.Instance.LoadTbl(typeof(StageTbl), "table", "Stage", false);
     TableManager.Instance.LoadTbl(typeof(SoundTbl), "table", "Sound", false);
+    TableManager.Instance.LoadTbl(typeof(UITbl), "table", "UI", false);
   }
 
   private void OnGUI()

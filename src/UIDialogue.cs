@@ -51,7 +51,7 @@ public class UIDialogue : BaseUI<E_UI_TYPE>
         m_currentDialogue = null;
     }
 
-    public void OpenDialgoue(E_DIALOGUE_TYPE dialogueType, E_GAME_EVENT eventType)
+    public void OpenDialgoue(E_DIALOGUE_TYPE dialogueType, E_GAME_EVENT eventType = E_GAME_EVENT.NONE)
     {
         if (PlayManager.Instance != null)
         {
@@ -216,7 +216,7 @@ public class UIDialogue : BaseUI<E_UI_TYPE>
         }
 
 
-        if (inType == E_FX_TYPE.LITTLE_SHAKE)
+        if (inType == E_FX_TYPE.ATTACKED)
         {
             // A small shake: 0.05 x 0.1 for 0.5 s. DEAD and PLAYER_BOOM use a larger 0.05 x 0.2
             // for 1 s.

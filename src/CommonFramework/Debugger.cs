@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace CommonFramework
+{
+    /// <summary>
+    /// Formatted logging; the text is formatted only when arguments are given.
+    /// </summary>
+    public static class Debugger
+    {
+        public static void Log(string format, params object[] args)
+        {
+            Debug.Log(Format(format, args));
+        }
+
+        public static void Warning(string format, params object[] args)
+        {
+            Debug.LogWarning(Format(format, args));
+        }
+
+        public static void Error(string format, params object[] args)
+        {
+            Debug.LogError(Format(format, args));
+        }
+
+        private static string Format(string format, object[] args)
+        {
+            return (args == null || args.Length == 0) ? format : string.Format(format, args);
+        }
+    }
+}
