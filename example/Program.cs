@@ -228,6 +228,10 @@ public static class Program
                 Console.WriteLine("text: " + text.text);
             }
         }
+        foreach (KeyValuePair<string, Color> label in EngineHost.GuiLabels)
+        {
+            Console.WriteLine("text: " + label.Key);
+        }
         AudioSource music = Active(typeof(AudioSource)).Cast<AudioSource>()
             .FirstOrDefault(s => s.enabled && s.loop && s.isPlaying && s.clip != null);
         Console.WriteLine("music: " + (music != null ? music.clip.name : "none"));
@@ -235,10 +239,22 @@ public static class Program
         {
             if (sprite.sprite != null && sprite.isVisible)
             {
-                Vector3 position = sprite.transform.position;
-                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "sprite: {0} {1:F2} {2:F2}", sprite.sprite.name, Round(position.x), Round(position.y)));
+                PrintSprite(sprite.sprite, sprite.transform);
             }
         }
+        foreach (Image image in Active(typeof(Image)))
+        {
+            if (image.enabled && image.sprite != null)
+            {
+                PrintSprite(image.sprite, image.transform);
+            }
+        }
+    }
+
+    private static void PrintSprite(Sprite sprite, Transform transform)
+    {
+        Vector3 position = transform.position;
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "sprite: {0} {1:F2} {2:F2}", sprite.name, Round(position.x), Round(position.y)));
     }
 
     private static float Round(float value)

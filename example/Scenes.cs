@@ -41,6 +41,8 @@ public static class Scenes
                 new GameObject("GameSceneMain", typeof(GameSceneMain));
                 break;
             case E_SCENE_INDEX.LOADING:
+                // Opened directly, this scene sets the system up itself; a later copy removes itself.
+                System(false);
                 new GameObject("LoadingSceneMain", typeof(LoadingSceneMain));
                 MainCamera();
                 break;

@@ -94,6 +94,9 @@ namespace UnityEngine
         /// <summary>On the next frame, GUI.Button with this text returns true (once).</summary>
         public static void PressGuiButton(string label) { GUI.s_queuedPresses.Add(label ?? ""); }
 
+        /// <summary>The labels that the last frame's OnGUI drew, with their text colour.</summary>
+        public static IList<KeyValuePair<string, Color>> GuiLabels { get { return GUI.s_labels; } }
+
         /// <summary>Sends OnApplicationFocus(focus) and OnApplicationPause(!focus) to every active behaviour.</summary>
         public static void SetFocus(bool focus)
         {

@@ -156,6 +156,7 @@ namespace UnityEngine
     {
         internal static readonly List<string> s_queuedPresses = new List<string>();
         internal static readonly List<string> s_pressed = new List<string>();
+        internal static readonly List<KeyValuePair<string, Color>> s_labels = new List<KeyValuePair<string, Color>>();
 
         public static Color color { get; set; } = Color.white;
 
@@ -164,10 +165,11 @@ namespace UnityEngine
             s_pressed.Clear();
             s_pressed.AddRange(s_queuedPresses);
             s_queuedPresses.Clear();
+            s_labels.Clear();
         }
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text) { s_labels.Add(new KeyValuePair<string, Color>(text, Color.white)); }
+        public static void Label(Rect position, string text, GUIStyle style) { s_labels.Add(new KeyValuePair<string, Color>(text, style.normal.textColor)); }
         public static void Box(Rect position, string text) { }
 
         public static bool Button(Rect position, string text) { return s_pressed.Remove(text ?? ""); }
