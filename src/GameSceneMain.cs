@@ -117,8 +117,8 @@ public sealed class GameSceneMain : BaseSceneMain
 
     /// <summary>
     /// Stage exit effect: the boss explodes, then the player ship dips down and flies off the top
-    /// of the screen while a portal effect spawns. inOnFinish is called only if both PlayManager
-    /// and its current stage scene exist and the player exists.
+    /// of the screen while a portal effect spawns. Without PlayManager or its current stage scene
+    /// inOnFinish is called at once; otherwise only if the player exists.
     /// </summary>
     public void DoActionFxStageClear(System.Action inOnFinish = null)
     {
@@ -131,6 +131,7 @@ public sealed class GameSceneMain : BaseSceneMain
         }
 
         if (l_isError) {
+            if (inOnFinish != null) inOnFinish();
             return;
         }
         StageSceneMain l_curStageScene = DontDestroyGameObjectSingleton<PlayManager>.Instance.curStageScene;

@@ -130,7 +130,8 @@ public class MapController : MonoBehaviour {
 
     public void DoActionEnemyDestroyAll() {
         if (PlayManager.Instance.EnemyList != null) {
-            for (int i = 0; i < PlayManager.Instance.EnemyList.Count; i++) {
+            // Backwards, because Die removes the enemy from this list.
+            for (int i = PlayManager.Instance.EnemyList.Count - 1; i >= 0; i--) {
                 var eachEnemy = PlayManager.Instance.EnemyList[i];
                 // The current boss is spared, so that only ordinary enemies are killed.
                 if(eachEnemy != null && eachEnemy != PlayManager.Instance.curStageScene.curBossCtr )

@@ -102,8 +102,7 @@ public sealed class SystemManager : CommonFramework.BaseSystemManager
     }
     else if (Input.GetKeyUp(KeyCode.Alpha1))
     {
-      // A null curStageScene throws here, because only PlayManager is checked for null.
-      if (PlayManager.Instance != null && PlayManager.Instance.curStageScene.curBossCtr != null)
+      if (PlayManager.Instance != null && PlayManager.Instance.curStageScene != null && PlayManager.Instance.curStageScene.curBossCtr != null)
       {
         BossController bossCtr = PlayManager.Instance.curStageScene.curBossCtr;
         bossCtr.m_currentHP = 0;

@@ -58,16 +58,16 @@ public class TKInGameActionGroupObject
         if (this.DoActionInit()) return;
         if (this.actionAllList == null || this.actionAllList.Count == 0) return;
 
-        int lActionCount = 0;
+        int lActionCount = this.actionAllList.Count;
         int lCheckActionCount = 0;
         for (int i = 0; i < this.actionAllList.Count; i++)
         {
             TKInGameActionObject lAction = this.actionAllList[i];
             if (lAction != null)
             {
-                lActionCount++;
                 lAction.actionReady.DoAction(() =>
                 {
+                    lCheckActionCount++;
                     if (lCheckActionCount >= lActionCount)
                     {
                         if (inOnFinish != null) inOnFinish();
@@ -82,16 +82,16 @@ public class TKInGameActionGroupObject
         if (this.DoActionInit()) return;
         if (this.actionAllList == null || this.actionAllList.Count == 0) return;
 
-        int lActionCount = 0;
+        int lActionCount = this.actionAllList.Count;
         int lCheckActionCount = 0;
         for (int i = 0; i < this.actionAllList.Count; i++)
         {
             TKInGameActionObject lAction = this.actionAllList[i];
             if (lAction != null)
             {
-                lActionCount++;
                 lAction.DoAction(() =>
                 {
+                    lCheckActionCount++;
                     if (lCheckActionCount >= lActionCount)
                     {
                         if (inOnFinish != null) inOnFinish();
@@ -203,13 +203,13 @@ public class TKInGameActionGroupObject
             {
                 lAction.DoActionFinish(() =>
                 {
+                    lCheckActionCount++;
                     if (lCheckActionCount >= lActionCount)
                     {
                         if (inOnFinish != null) inOnFinish();
                     }
                 });
             }
-            lCheckActionCount++;
         }
     }
 
@@ -235,13 +235,13 @@ public class TKInGameActionGroupObject
             {
                 lAction.DoActionSkip(() =>
                 {
+                    lCheckActionCount++;
                     if (lCheckActionCount >= lActionCount)
                     {
                         if (inOnFinish != null) inOnFinish();
                     }
                 });
             }
-            lCheckActionCount++;
         }
     }
 
@@ -954,14 +954,15 @@ public class TKInGameEventManager : MonoSingletonForOneScene<TKInGameEventManage
     public TKInGameEventManagerStruct managerInfo = new TKInGameEventManagerStruct();
 
     /// <summary>
-    /// Finished events are collected first and removed after the loop, so the list is not changed
-    /// while it is walked.
+    /// Finished events are collected first and removed after the loop, and the loop walks a copy,
+    /// since a finishing timer removes itself from the list.
     /// </summary>
     private void Update()
     {
         List<TKInGameEventBase> lRemoveEventInfoList = new List<TKInGameEventBase>();
         List<TKInGameEventBase> lEventInfoList = this.managerInfo.eventInfoList;
         if (lEventInfoList == null || lEventInfoList.Count == 0) return;
+        lEventInfoList = new List<TKInGameEventBase>(lEventInfoList);
         for (int i = 0; i < lEventInfoList.Count; i++)
         {
             TKInGameEventBase lEventInfo = lEventInfoList[i];

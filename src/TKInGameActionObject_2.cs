@@ -49,8 +49,7 @@ public class TKInGameActionObject_2
     public void DoAction(Action inOnFinish = null)
     {
         // Each step moves on only when its virtual hook calls the callback it was given. The base
-        // hooks never call it, so without overrides the chain stops at Start. inOnFinish is never
-        // passed along.
+        // hooks never call it, so without overrides the chain stops at Start.
         if (DoActionInit()) return;
         DoActionStart(() =>
         {
@@ -58,6 +57,7 @@ public class TKInGameActionObject_2
             {
                 DoActionFinish(() =>
                 {
+                    if (inOnFinish != null) inOnFinish();
                 });
             });
         });

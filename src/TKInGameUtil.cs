@@ -333,10 +333,10 @@ public class TKInGameUtil
                 }
                 else
                 {
-                    // Range over integers excludes the upper bound, so this draws 0 to totalPoint.
-                    // Example: weights 1 and 3 give draws 0 to 4; 0 and 1 pick index 0, 2 to 4
-                    // pick index 1.
-                    int randomPoint = UnityEngine.Random.Range(0, totalPoint + 1);
+                    // Range over integers excludes the upper bound, so this draws 0 to totalPoint - 1.
+                    // Example: weights 1 and 3 give draws 0 to 3; 0 picks index 0, 1 to 3 pick
+                    // index 1.
+                    int randomPoint = UnityEngine.Random.Range(0, totalPoint);
                     int applyPoint = 0;
                     for (int loopIndex = 0; loopIndex < inList.Count; loopIndex++)
                     {
@@ -344,7 +344,7 @@ public class TKInGameUtil
                         {
                             applyPoint += inList[loopIndex];
 
-                            if (randomPoint <= applyPoint)
+                            if (randomPoint < applyPoint)
                             {
                                 keyname = loopIndex;
                                 break;
@@ -540,7 +540,7 @@ public class TKInGameUtil
 
     /// <summary>
     /// Inserts a comma every three digits counting from the right. Example: 1234567 gives
-    /// 1,234,567. A minus sign counts as a character, so -123456 gives -,123,456.
+    /// 1,234,567, and -123456 gives -123,456.
     /// </summary>
     public static string GetCommaString(int inValue)
     {
@@ -553,7 +553,7 @@ public class TKInGameUtil
             int number = i - j;
             char t = intString[number];
 
-            if (j % 3 == 0 && j != 0)
+            if (j % 3 == 0 && j != 0 && t != '-')
             {
                 meg.Insert(0, ',');
             }

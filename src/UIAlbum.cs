@@ -24,7 +24,7 @@ public class UIAlbum : BaseUI<E_UI_TYPE>
     protected override void OpenProcess()
     {
         // Every open starts with the controls visible and the full-screen restore button hidden.
-        m_buttonScreen.SetActive(false);
+        OnClickScreenButton();
     }
 
     protected override void CloseProcess()

@@ -8,13 +8,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode
-    {
-        Normal = 0,
-        AnimatePhysics = 1,
-        UnscaledTime = 2,
-    }
-
     public class AnimatorControllerParameter
     {
         public string name;
@@ -30,7 +23,6 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public struct AnimatorStateInfo
@@ -67,7 +59,6 @@ namespace UnityEngine
 
         private List<State> m_states = new List<State>();
         private string m_defaultState;
-        public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 
         [NonSerialized] private State m_current;
         [NonSerialized] private float m_stateTime;
@@ -127,7 +118,7 @@ namespace UnityEngine
         {
             if (m_current == null)
                 return;
-            m_stateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            m_stateTime += Time.deltaTime;
             if (!m_endSent && m_stateTime >= m_current.length)
             {
                 m_endSent = true;
@@ -138,11 +129,6 @@ namespace UnityEngine
         #endregion
 
         #region Playing
-        public void Play(string stateName)
-        {
-            Play(stateName, -1, float.NegativeInfinity);
-        }
-
         public void Play(string stateName, int layer)
         {
             Play(stateName, layer, float.NegativeInfinity);
@@ -216,7 +202,7 @@ namespace UnityEngine
         {
             if (m_current == null || m_current.clip == null)
                 return new AnimatorClipInfo[0];
-            return new[] { new AnimatorClipInfo { clip = m_current.clip, weight = 1f } };
+            return new[] { new AnimatorClipInfo { clip = m_current.clip } };
         }
         #endregion
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
         public bool playOnAwake = true;
 
         [NonSerialized] private bool m_isPlaying;

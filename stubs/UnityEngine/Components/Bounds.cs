@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine.Bounds (not the real engine): an axis-aligned box.
+// Plain stand-in for UnityEngine.Bounds (not the real engine): an axis-aligned box; only its size is kept.
 using System;
 
 namespace UnityEngine
@@ -6,12 +6,10 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds
     {
-        public Vector3 center;
         public Vector3 size;
 
         public Bounds(Vector3 center, Vector3 size)
         {
-            this.center = center;
             this.size = size;
         }
     }

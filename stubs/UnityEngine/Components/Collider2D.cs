@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         /// <summary>The Rigidbody2D on this object or a parent.</summary>
         public Rigidbody2D attachedRigidbody

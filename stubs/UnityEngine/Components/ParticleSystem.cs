@@ -1,7 +1,5 @@
 // Plain stand-in for UnityEngine.ParticleSystem (not the real engine): no particles; keeps its
-// timing settings (duration host-side settable) and whether it plays.
-using System;
-
+// timing settings.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -10,27 +8,21 @@ namespace UnityEngine
         private float m_startDelay;
         private bool m_loop = true;
 
-        [NonSerialized] private bool m_isPlaying;
-
-        /// <summary>Seconds; host-side setter.</summary>
-        public float duration { get { return m_duration; } set { m_duration = value; } }
-        public float startDelay { get { return m_startDelay; } set { m_startDelay = value; } }
+        /// <summary>Seconds.</summary>
+        public float duration { get { return m_duration; } }
+        public float startDelay { get { return m_startDelay; } }
         public bool loop { get { return m_loop; } set { m_loop = value; } }
-        public bool isPlaying { get { return m_isPlaying; } }
 
         public void Play(bool withChildren = true)
         {
-            m_isPlaying = true;
         }
 
         public void Stop(bool withChildren = true)
         {
-            m_isPlaying = false;
         }
 
         public void Simulate(float t, bool withChildren = true, bool restart = true)
         {
-            m_isPlaying = false;
         }
     }
 }

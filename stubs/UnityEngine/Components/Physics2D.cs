@@ -1,6 +1,6 @@
 // Plain stand-in for UnityEngine.Physics2D (not the real engine): only trigger contacts. Once a
 // frame (SimulateTriggers, called by the frame loop) enabled BoxCollider2Ds on active objects are
-// tested pairwise as axis-aligned boxes (size times lossyScale, around the position plus offset);
+// tested pairwise as axis-aligned boxes (size times lossyScale, around the position);
 // a pair where one side is a trigger and one side has a Rigidbody2D sends OnTriggerEnter2D(other)
 // to both objects once, when they start to touch.
 using System.Collections.Generic;
@@ -32,7 +32,7 @@ namespace UnityEngine
                 {
                     collider = col,
                     body = col.attachedRigidbody,
-                    center = t.position + new Vector3(col.offset.x * scale.x, col.offset.y * scale.y, 0f),
+                    center = t.position,
                     extents = new Vector2(System.Math.Abs(col.size.x * scale.x) * 0.5f, System.Math.Abs(col.size.y * scale.y) * 0.5f),
                 });
             }

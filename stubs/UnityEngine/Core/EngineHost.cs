@@ -21,9 +21,6 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit; Run stops when it is true.</summary>
         public static bool QuitRequested { get; set; }
 
-        /// <summary>Time.unscaledTime.</summary>
-        public static float UnscaledTime { get { return Time.unscaledTime; } }
-
         /// <summary>The PlayerPrefs file: env var PLAYERPREFS_PATH, else playerprefs.txt in the current directory.</summary>
         public static string PlayerPrefsPath
         {
@@ -121,7 +118,7 @@ namespace UnityEngine
         internal static int s_assetMode;
 
         internal static int s_frameCount;
-        internal static double s_time, s_unscaledTime, s_levelLoadTime;
+        internal static double s_time, s_unscaledTime;
         internal static float s_timeScale = 1f;
         internal static bool s_quitPending;
 
@@ -130,17 +127,7 @@ namespace UnityEngine
         private static readonly List<Object> s_destroyQueue = new List<Object>();
         private static readonly List<KeyValuePair<Object, double>> s_delayedDestroys = new List<KeyValuePair<Object, double>>();
         private static readonly List<Action> s_sceneOps = new List<Action>();
-        private static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         private static readonly Dictionary<(Type, string, int), Message> s_messageCache = new Dictionary<(Type, string, int), Message>();
-
-        private sealed class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public double due;
-            public float repeat;
-            public bool cancelled;
-        }
 
         internal static SceneData ActiveScene
         {
@@ -169,7 +156,7 @@ namespace UnityEngine
             s_activeScene = s_buildingScene = s_dontDestroyScene = null;
             s_assetMode = 0;
             s_frameCount = 0;
-            s_time = s_unscaledTime = s_levelLoadTime = 0;
+            s_time = s_unscaledTime = 0;
             s_timeScale = 1f;
             s_quitPending = false;
             s_inFrame = s_drainingScenes = false;
@@ -177,7 +164,6 @@ namespace UnityEngine
             s_destroyQueue.Clear();
             s_delayedDestroys.Clear();
             s_sceneOps.Clear();
-            s_invokes.Clear();
             EngineHost.QuitRequested = false;
             Resources.Clear();
             Input.Reset();
@@ -314,7 +300,7 @@ namespace UnityEngine
                 Safe(c.EngineOnDisable);
             }
             if (objectGoesInactive && c is MonoBehaviour mb)
-                StopCoroutines(mb, co => true);
+                StopCoroutines(mb);
         }
 
         /// <summary>Behaviour.enabled changed.</summary>
@@ -389,11 +375,7 @@ namespace UnityEngine
             foreach (GameObject go in tree)
             {
                 foreach (Component c in go.m_components)
-                {
                     c.m_destroyed = true;
-                    if (c is MonoBehaviour mb)
-                        CancelInvoke(mb, null);
-                }
                 go.m_destroyed = true;
                 if (!go.m_isAsset)
                     s_objects.Remove(go);
@@ -418,8 +400,6 @@ namespace UnityEngine
             SendOnDestroy(c);
             c.m_destroyed = true;
             c.m_gameObject.m_components.Remove(c);
-            if (c is MonoBehaviour mb)
-                CancelInvoke(mb, null);
         }
 
         private static void SendOnDestroy(Component c)
@@ -480,7 +460,7 @@ namespace UnityEngine
                 return false;
             object result = Call(m.method, mb, m.parameters == 0 ? null : new[] { arg });
             if (result is IEnumerator routine && mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy && !mb.m_destroyed)
-                StartCoroutine(mb, routine, null);
+                StartCoroutine(mb, routine);
             return true;
         }
 
@@ -488,17 +468,6 @@ namespace UnityEngine
         internal static bool SendUserMessage(MonoBehaviour mb, string name, object value)
         {
             return SendMessage(mb, name, value, value != null);
-        }
-
-        internal static object InvokeByName(MonoBehaviour mb, string name, object value)
-        {
-            Message m = FindMessage(mb.GetType(), name, value != null ? 1 : 0);
-            if (m == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
-                return null;
-            }
-            return Call(m.method, mb, m.parameters == 0 ? null : new[] { value });
         }
 
         private static object Call(MethodInfo m, object target, object[] args)
@@ -561,21 +530,21 @@ namespace UnityEngine
         }
         #endregion
 
-        #region Coroutines and Invoke
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        #region Coroutines
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+            Coroutine co = new Coroutine { m_owner = owner };
             co.m_stack.Push(routine);
             s_coroutines.Add(co);
             Resume(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_coroutines)
             {
-                if (co.m_owner == (object)owner && !co.m_done && match(co))
+                if (co.m_owner == (object)owner && !co.m_done)
                     co.m_done = true;
             }
         }
@@ -584,8 +553,7 @@ namespace UnityEngine
         private static void Resume(Coroutine co)
         {
             co.m_waitFrame = 0;
-            co.m_waitTime = co.m_waitRealtime = double.MinValue;
-            co.m_endOfFrame = false;
+            co.m_waitTime = double.MinValue;
             co.m_waitCoroutine = null;
             co.m_waitOperation = null;
             while (!co.m_done)
@@ -623,8 +591,6 @@ namespace UnityEngine
                 co.m_waitFrame = s_frameCount + 1;
                 if (y is WaitForSeconds wait)
                     co.m_waitTime = s_time + wait.m_seconds;
-                else if (y is WaitForEndOfFrame)
-                    co.m_endOfFrame = true;
                 else if (y is Coroutine other)
                     co.m_waitCoroutine = other;
                 else if (y is AsyncOperation op)
@@ -635,7 +601,7 @@ namespace UnityEngine
 
         private static bool IsReady(Coroutine co)
         {
-            return !co.m_endOfFrame && s_frameCount >= co.m_waitFrame && s_time + 1e-6 >= co.m_waitTime
+            return s_frameCount >= co.m_waitFrame && s_time + 1e-6 >= co.m_waitTime
                 && (co.m_waitCoroutine == null || co.m_waitCoroutine.m_done)
                 && (co.m_waitOperation == null || co.m_waitOperation.isDone);
         }
@@ -653,54 +619,10 @@ namespace UnityEngine
                     co.m_done = true;
                     continue;
                 }
-                if (endOfFrame ? co.m_endOfFrame : IsReady(co))
+                if (!endOfFrame && IsReady(co))
                     Resume(co);
             }
             s_coroutines.RemoveAll(co => co.m_done);
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_invokes.Add(new InvokeEntry { owner = owner, method = method, due = s_time + Math.Max(0f, time), repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-            {
-                if (e.owner == (object)owner && (method == null || e.method == method))
-                    e.cancelled = true;
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-            {
-                if (e.owner == (object)owner && e.method == method && !e.cancelled)
-                    return true;
-            }
-            return false;
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (InvokeEntry e in s_invokes.ToArray())
-            {
-                if (e.cancelled || s_time + 1e-6 < e.due)
-                    continue;
-                if (!Object.IsAlive(e.owner))
-                {
-                    e.cancelled = true;
-                    continue;
-                }
-                if (e.repeat > 0f)
-                    e.due += e.repeat;
-                else
-                    e.cancelled = true;
-                InvokeByName(e.owner, e.method, null);
-            }
-            s_invokes.RemoveAll(e => e.cancelled);
         }
         #endregion
 
@@ -725,18 +647,11 @@ namespace UnityEngine
         }
 
         /// <summary>Done at the end of the frame (at once when asked for outside a frame).</summary>
-        internal static void RequestLoad(int index, LoadSceneMode mode, AsyncOperation op)
+        internal static void RequestLoad(int index, LoadSceneMode mode)
         {
             if (index < 0)
                 return;
-            s_sceneOps.Add(() => LoadNow(index, mode, op));
-            if (!s_inFrame)
-                DrainSceneOps();
-        }
-
-        internal static void UnloadScene(SceneData scene)
-        {
-            s_sceneOps.Add(() => UnloadNow(scene));
+            s_sceneOps.Add(() => LoadNow(index, mode));
             if (!s_inFrame)
                 DrainSceneOps();
         }
@@ -775,13 +690,11 @@ namespace UnityEngine
             s_loadedScenes.Remove(scene);
             if (s_activeScene == scene)
                 s_activeScene = s_loadedScenes.Count > 0 ? s_loadedScenes[0] : null;
-            SceneManager.RaiseSceneUnloaded(new Scene(scene));
         }
 
-        private static void LoadNow(int index, LoadSceneMode mode, AsyncOperation op)
+        private static void LoadNow(int index, LoadSceneMode mode)
         {
             KeyValuePair<string, Action> entry = s_sceneRegistry[index];
-            Scene previous = new Scene(s_activeScene);
             if (mode == LoadSceneMode.Single)
             {
                 foreach (SceneData old in s_loadedScenes.ToArray())
@@ -790,10 +703,7 @@ namespace UnityEngine
             SceneData scene = new SceneData { m_name = entry.Key, m_buildIndex = index, m_loaded = true, m_building = true };
             s_loadedScenes.Add(scene);
             if (mode == LoadSceneMode.Single)
-            {
                 s_activeScene = scene;
-                s_levelLoadTime = s_time;
-            }
             SceneData outer = s_buildingScene;
             s_buildingScene = scene;
             try
@@ -814,9 +724,6 @@ namespace UnityEngine
                 if (go.m_scene == scene)
                     RefreshActive(go, false);
             }
-            op.Finish();
-            if (mode == LoadSceneMode.Single)
-                SceneManager.RaiseActiveSceneChanged(previous, new Scene(scene));
             SceneManager.RaiseSceneLoaded(new Scene(scene), mode);
         }
         #endregion
@@ -868,7 +775,6 @@ namespace UnityEngine
                 }
 
                 FramePhase("Update", true);
-                RunInvokes();
                 ResumeCoroutines(false);
                 FramePhase("LateUpdate", false);
                 Safe(Physics2D.SimulateTriggers);

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
         internal string m_tag = "Untagged";
-        internal int m_layer;
         internal SceneData m_scene;     // null for an asset (prefab) object
         internal bool m_isAsset;
         internal bool m_liveActive;     // lifecycle state: OnEnable phase applied
@@ -26,8 +25,6 @@ namespace UnityEngine
             m_transform.m_gameObject = this;
             m_components.Add(m_transform);
         }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true)
         {
@@ -63,12 +60,6 @@ namespace UnityEngine
             set { m_tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
 
-        public int layer
-        {
-            get { return m_layer; }
-            set { m_layer = value; }
-        }
-
         public Scene scene { get { return new Scene(m_scene); } }
 
         public bool CompareTag(string tag) { return m_tag == tag; }
@@ -90,16 +81,8 @@ namespace UnityEngine
                 return m_transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (need != null && GetComponent(need) == null)
-                        AddComponent(need);
-                }
-            }
-            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
-            {
-                Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
-                return null;
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
+                    AddComponent(req.m_Type0);
             }
             Component c = (Component)Cloner.CreateInstance(componentType);
             c.m_gameObject = this;
@@ -124,23 +107,6 @@ namespace UnityEngine
             return c == null ? default(T) : (T)c;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_components)
-            {
-                if (type.IsInstanceOfType(c) && !c.m_destroyed)
-                    list.Add(c);
-            }
-            return list.ToArray();
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -148,31 +114,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectComponents(this, results, false, true);
-        }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
             CollectComponents(this, list, true, includeInactive);
             return list.Count > 0 ? list[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectComponents(this, list, true, includeInactive);
-            foreach (Component c in list)
-            {
-                if (type.IsInstanceOfType(c))
-                    return c;
-            }
-            return null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -183,8 +129,6 @@ namespace UnityEngine
             CollectComponents(this, list, true, includeInactive);
             return list.ToArray();
         }
-
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
@@ -197,17 +141,6 @@ namespace UnityEngine
                     return c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    CollectComponents(t.gameObject, list, false, true);
-            }
-            return list.ToArray();
         }
 
         private static void CollectComponents<T>(GameObject go, List<T> list, bool recurse, bool includeInactive)
@@ -228,8 +161,6 @@ namespace UnityEngine
 
         #region Messages
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         /// <summary>Calls the method on every script of this object (disabled ones too).</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -242,55 +173,6 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in m_transform.m_children.ToArray())
-                t.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            SendMessage(methodName, value, options);
-        }
-        #endregion
-
-        #region Find
-        /// <summary>The first active scene object with this name (or path a/b/c).</summary>
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name))
-                return null;
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.name != parts[0] || !go.activeInHierarchy)
-                    continue;
-                if (parts.Length == 1)
-                    return go;
-                if (go.m_transform.m_parent != null)
-                    continue;
-                Transform found = go.m_transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                if (found != null && found.gameObject.activeInHierarchy)
-                    return found.gameObject;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.m_tag == tag && go.activeInHierarchy)
-                    list.Add(go);
-            }
-            return list.ToArray();
         }
         #endregion
     }

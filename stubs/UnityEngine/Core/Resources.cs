@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_bytes;
 
-        public TextAsset() : this("") { }
-
         public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
@@ -27,10 +25,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
             }
         }
-
-        public byte[] bytes { get { return m_bytes; } }
-
-        public override string ToString() { return text; }
     }
 
     /// <summary>A Resources.LoadAsync: the asset is there at once, isDone from the next frame.</summary>
@@ -124,8 +118,6 @@ namespace UnityEngine
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             ResourceRequest request = new ResourceRequest();
@@ -133,26 +125,5 @@ namespace UnityEngine
             request.m_doneFrame = Engine.s_frameCount + 1;
             return request;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> list = new List<T>();
-            string prefix = Key(path);
-            foreach (KeyValuePair<string, Object> pair in s_registered)
-            {
-                if ((prefix.Length == 0 || pair.Key == prefix || pair.Key.StartsWith(prefix + "/")) && pair.Value is T t)
-                    list.Add(t);
-            }
-            return list.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Finish();
-            return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -11,15 +11,13 @@ namespace UnityEngine.SceneManagement
     /// <summary>One loaded (or loading) instance of a registered scene.</summary>
     internal sealed class SceneData
     {
-        private static int s_nextHandle;
-        internal readonly int m_handle = ++s_nextHandle;
         internal string m_name;
         internal int m_buildIndex;
         internal bool m_loaded;
         internal bool m_building;
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal readonly SceneData m_data;
 
@@ -27,11 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_data?.m_name; } }
         public int buildIndex { get { return m_data != null ? m_data.m_buildIndex : -1; } }
-        public bool isLoaded { get { return m_data != null && m_data.m_loaded; } }
-        public int handle { get { return m_data != null ? m_data.m_handle : 0; } }
-        public string path { get { return m_data != null ? "Assets/Scenes/" + m_data.m_name + ".unity" : null; } }
-        public bool IsValid() { return m_data != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -46,35 +39,18 @@ namespace UnityEngine.SceneManagement
             return roots.ToArray();
         }
 
-        public bool Equals(Scene other) { return m_data == other.m_data; }
-        public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
-        public override int GetHashCode() { return handle; }
         public static bool operator ==(Scene a, Scene b) { return a.m_data == b.m_data; }
         public static bool operator !=(Scene a, Scene b) { return a.m_data != b.m_data; }
-        public override string ToString() { return name; }
     }
 
     public static class SceneManager
     {
         /// <summary>Raised after a scene was built and its objects had Awake/OnEnable.</summary>
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount { get { return Engine.s_loadedScenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return Engine.s_sceneRegistry.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-                return false;
-            Scene previous = GetActiveScene();
-            Engine.s_activeScene = scene.m_data;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
 
         public static Scene GetSceneAt(int index) { return new Scene(Engine.s_loadedScenes[index]); }
 
@@ -89,58 +65,20 @@ namespace UnityEngine.SceneManagement
             return new Scene(null);
         }
 
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData s in Engine.s_loadedScenes)
-            {
-                if (s.m_buildIndex == buildIndex)
-                    return new Scene(s);
-            }
-            return new Scene(null);
-        }
-
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
-            Engine.RequestLoad(Engine.SceneIndex(sceneBuildIndex), mode, new AsyncOperation());
+            Engine.RequestLoad(Engine.SceneIndex(sceneBuildIndex), mode);
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            Engine.RequestLoad(Engine.SceneIndex(sceneName), mode, new AsyncOperation());
+            Engine.RequestLoad(Engine.SceneIndex(sceneName), mode);
         }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Engine.RequestLoad(Engine.SceneIndex(sceneBuildIndex), mode, op);
-            return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Engine.RequestLoad(Engine.SceneIndex(sceneName), mode, op);
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            AsyncOperation op = new AsyncOperation();
-            if (scene.isLoaded)
-                Engine.UnloadScene(scene.m_data);
-            op.Finish();
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
 
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) { Raise(sceneLoaded, scene, mode); }
-        internal static void RaiseSceneUnloaded(Scene scene) { Raise(sceneUnloaded, scene); }
-        internal static void RaiseActiveSceneChanged(Scene from, Scene to) { Raise(activeSceneChanged, from, to); }
 
         /// <summary>Each handler on its own: an exception is logged and the next handler still runs.</summary>
         private static void Raise(Delegate handlers, params object[] args)
@@ -159,6 +97,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
         }
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        internal static void ClearEvents() { sceneLoaded = null; }
     }
 }

@@ -1,8 +1,7 @@
-// Plain stand-in for UnityEngine.Events.UnityEvent and UnityEvent<T0> (not the real engine).
+// Plain stand-in for UnityEngine.Events.UnityEvent (not the real engine).
 // Persistent calls (what the inspector would wire: a target object and a method name) are kept in a
 // serialized list, so Instantiate copies them and remaps targets inside the copied hierarchy; they
-// are added host-side with AddPersistentListener and invoked by reflection before the runtime
-// listeners (AddListener). A persistent method with one parameter gets the event's argument.
+// are added host-side with AddPersistentListener and invoked by reflection.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -78,50 +77,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        [NonSerialized] private List<UnityAction> m_listeners;
-
-        public void AddListener(UnityAction call)
-        {
-            (m_listeners ?? (m_listeners = new List<UnityAction>())).Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            if (m_listeners != null)
-                m_listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             InvokePersistent(new object[0]);
-            if (m_listeners != null)
-                foreach (UnityAction listener in m_listeners.ToArray())
-                    listener();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        [NonSerialized] private List<UnityAction<T0>> m_listeners;
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            (m_listeners ?? (m_listeners = new List<UnityAction<T0>>())).Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            if (m_listeners != null)
-                m_listeners.Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 });
-            if (m_listeners != null)
-                foreach (UnityAction<T0> listener in m_listeners.ToArray())
-                    listener(arg0);
         }
     }
 }

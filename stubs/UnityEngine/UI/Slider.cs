@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine.UI.Slider (not the real engine): a value kept between minValue and maxValue.
+// Plain stand-in for UnityEngine.UI.Slider (not the real engine): a value kept between 0 and 1.
 namespace UnityEngine.UI
 {
     public class Slider : MonoBehaviour
@@ -6,9 +6,6 @@ namespace UnityEngine.UI
         private float m_minValue;
         private float m_maxValue = 1f;
         private float m_value;
-
-        public float minValue { get { return m_minValue; } set { m_minValue = value; this.value = m_value; } }
-        public float maxValue { get { return m_maxValue; } set { m_maxValue = value; this.value = m_value; } }
 
         public float value
         {

@@ -1,19 +1,8 @@
-// Plain stand-in for UnityEngine.UI.Toggle (not the real engine): an on/off value; setting isOn to a
-// new value invokes onValueChanged with it.
-using System;
-using UnityEngine.Events;
-
+// Plain stand-in for UnityEngine.UI.Toggle (not the real engine): an on/off value.
 namespace UnityEngine.UI
 {
     public class Toggle : MonoBehaviour
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
         private bool m_isOn;
 
         public bool isOn
@@ -24,7 +13,6 @@ namespace UnityEngine.UI
                 if (m_isOn == value)
                     return;
                 m_isOn = value;
-                onValueChanged.Invoke(value);
             }
         }
     }
