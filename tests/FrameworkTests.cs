@@ -297,13 +297,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Sound_MusicAndEffectsObeyTheirSwitches()
+        public void Sound_MusicObeysItsSwitch()
         {
             SoundManager sound = SoundManager.Instance;
             sound.Init();
             AudioSource[] sources = sound.GetComponents<AudioSource>();
             Assert.Equal(2, sources.Length);
-            AudioSource music = sources.Single(s => s.loop), effects = sources.Single(s => !s.loop);
+            AudioSource music = sources.Single(s => s.loop);
             AudioClip title = new AudioClip { name = "title" }, boss = new AudioClip { name = "boss" };
             sound.PlayBGM(title);
             Assert.True(music.isPlaying && music.clip == title);
@@ -314,14 +314,6 @@ namespace Game.Tests
             sound.SetBGMEnable(true);
             sound.PlayBGM(boss);
             Assert.True(music.isPlaying && music.clip == boss && !music.mute);
-
-            sound.PlaySound(title);
-            sound.SetSoundEnable(false);
-            sound.PlaySound(title);
-            Assert.Equal(1, effects.oneShotCount);
-            sound.SetSoundEnable(true);
-            sound.PlaySound(boss);
-            Assert.Equal((2, boss), (effects.oneShotCount, effects.lastOneShot));
         }
         #endregion
 

@@ -9,7 +9,7 @@ namespace Game.Tests
     public class JobTests
     {
         [Fact]
-        public void Launch_ShowsSplashThenLoadsTitle()
+        public void Job01_Launch_ShowsSplashThenLoadsTitle()
         {
             var run = GameRun.Play("", "wait 1", "look", "wait 1.5", "look");
             Assert.Contains("scene: START", run.Look(1));
