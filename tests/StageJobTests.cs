@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using CommonFramework;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -368,6 +369,27 @@ namespace Game.Tests
             Assert.Equal("1", Pref(run, "CLEAR_STAGE1_1"));
             Assert.DoesNotContain("scene: STAGE1", run.Look(1));
             Assert.Equal("1", Pref(run, "CLEAR_STAGE2_1"));
+        }
+        [Fact]
+        public void SimpleFps_ColourFollowsTheFrameRate()
+        {
+            try
+            {
+                foreach (var (frameTime, colour) in new[] { (1f / 60f, Color.green), (1f / 20f, Color.yellow), (1f / 5f, Color.red) })
+                {
+                    EngineHost.Reset();
+                    EngineHost.FrameTime = frameTime;
+                    EngineHost.RegisterScene("Fps", () => new GameObject("Fps").AddComponent<SimpleFps>().showFps = true);
+                    SceneManager.LoadScene("Fps");
+                    EngineHost.Run(2f);
+                    Assert.Equal(colour, EngineHost.GuiLabels.Single().Value);
+                }
+            }
+            finally
+            {
+                EngineHost.Reset();
+                EngineHost.FrameTime = 1f / 60f;
+            }
         }
         #endregion
     }
