@@ -296,6 +296,13 @@ namespace Game.Tests
                 play.DoActionGamePause(false);
                 Assert.False(play.EnableGamePlaying);
                 Assert.Equal(0.5f, Time.timeScale);
+
+                // The pause panel's button flips time between stopped and normal speed.
+                UIPause panel = new GameObject("PausePanel").AddComponent<UIPause>();
+                panel.ActivePauseBt();
+                Assert.Equal(0f, Time.timeScale);
+                panel.ActivePauseBt();
+                Assert.Equal(1f, Time.timeScale);
             }
             finally
             {
