@@ -8,9 +8,10 @@ public static class Definition
     public const string BGM_PATH = "Sound";
 
     /// <summary>
-    /// A Dialogue Name or Text cell holding this value means the line has none.
+    /// A Dialogue Name or Text cell holding this value means the line has none (no Local row has
+    /// this id).
     /// </summary>
-    public const string NULL_VALUE = "none";
+    public const int NULL_VALUE = -1;
 
     /// <summary>
     /// Boss HP ratios that start the "HP<70" and "HP<30" phases.

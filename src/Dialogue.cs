@@ -15,8 +15,8 @@ public class Dialogue
     public string ResourcePath { get; private set; }
     public string Image { get; private set; }
     public string IsLeft { get; private set; }
-    public string Name { get; private set; }
-    public string Text { get; private set; }
+    public int Name { get; private set; }
+    public int Text { get; private set; }
 
     public string FxType { get; private set; }
 
@@ -57,7 +57,7 @@ public class Dialogue
             {
                 return string.Empty;
             }
-            return LocalTbl.Instance.GetData(int.Parse(Name)).Text;
+            return LocalTbl.Instance.GetData(Name).Text;
         }
     }
 
@@ -69,7 +69,7 @@ public class Dialogue
             {
                 return string.Empty;
             }
-            return LocalTbl.Instance.GetData(int.Parse(Text)).Text;
+            return LocalTbl.Instance.GetData(Text).Text;
         }
     }
 
