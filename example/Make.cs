@@ -91,7 +91,7 @@ public static class Make
     /// <summary>
     /// A persistent listener: target.method is called when the event is invoked.
     /// </summary>
-    public static void Listen(UnityEvent unityEvent, UnityEngine.Object target, string method)
+    public static void Listen(UnityEventBase unityEvent, UnityEngine.Object target, string method)
     {
         unityEvent.AddPersistentListener(target, method);
     }

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The UI prefabs, one for each UI table row, at "UI/&lt;E_UI_TYPE name&gt;": each holds what its
-/// script refers to. Buttons and toggles are not wired: the host's `tap` calls their handlers.
+/// script refers to. Buttons are not wired: the host's `tap` calls their handlers; toggles call
+/// theirs when their value changes.
 /// </summary>
 public static class UIPrefabs
 {
@@ -78,8 +79,12 @@ public static class UIPrefabs
         Label(root, "Title", 3);
         Label(root, "SoundLabel", 8);
         Label(root, "MusicLabel", 9);
-        Make.Set(ui, "m_soundToggles", new Toggle[] { Toggle(root, "SoundOn", 10), Toggle(root, "SoundOff", 11) });
-        Make.Set(ui, "m_bgmToggles", new Toggle[] { Toggle(root, "BGMOn", 10), Toggle(root, "BGMOff", 11) });
+        Toggle[] soundToggles = { Toggle(root, "SoundOn", 10), Toggle(root, "SoundOff", 11) };
+        Toggle[] bgmToggles = { Toggle(root, "BGMOn", 10), Toggle(root, "BGMOff", 11) };
+        Make.Listen(soundToggles[0].onValueChanged, ui, "OnSoundChange");
+        Make.Listen(bgmToggles[0].onValueChanged, ui, "OnBGMChange");
+        Make.Set(ui, "m_soundToggles", soundToggles);
+        Make.Set(ui, "m_bgmToggles", bgmToggles);
         Button(root, "CloseButton", 12);
         return root;
     }
@@ -141,6 +146,7 @@ public static class UIPrefabs
         ui.playerHP = Make.Text(root, "PlayerHP", "");
         ui.playerHpSlider = Make.Child(root, "PlayerHPSlider").AddComponent<Slider>();
         ui.pauseToggleBtn = Toggle(root, "PauseToggle", 13);
+        Make.Listen(ui.pauseToggleBtn.onValueChanged, ui, "OnChangeToggleBtn");
 
         GameObject pause = Make.Child(root, "PausePanel", typeof(UIPause));
         Label(pause, "Message", 13);

@@ -206,10 +206,11 @@ namespace Game.Tests
         public void Job14_Pause_ToggleBackKeyAndFocusPauseResumeRestoresTitleAndQuit()
         {
             var run = GameRun.Play("--debug " + FAST, Cmds(StartGame, "wait 2", "look",
-                "tap Toggle set_isOn True", "tap UIGameScene OnChangeToggleBtn", "look", "wait 1", "look",   // 2, 3: paused
-                "tap UIGameScene OnClickPauseButton False", "wait 0.5", "look",                            // 4: resumed
-                "key Escape", "focus false", "look", "tap UIGameScene OnClickPauseButton False", "wait 0.5", "look", // 5, 6
-                "focus false", "tap UIGameScene OnClickTitleButton", "wait 1", "look"));                    // 7
+                "tap Toggle set_isOn True", "look", "wait 1", "look",                                        // 2, 3: toggle pauses
+                "key Escape", "wait 0.5", "look",                                                            // 4: back key resumes
+                "key Escape", "focus false", "look", "tap Toggle set_isOn False", "wait 0.5", "look",        // 5, 6: toggle resumes
+                "focus false", "tap UIGameScene OnClickPauseButton False", "wait 0.5", "look",               // 7: Resume button
+                "focus false", "tap UIGameScene OnClickTitleButton", "wait 1", "look"));                    // 8
             Func<int, float> bg = n => SpriteAt(run.Look(n), "bg_stage1").y;
             Assert.DoesNotContain("text: Resume", run.Look(1));
             Assert.Contains("text: Resume", run.Look(2));
@@ -217,8 +218,10 @@ namespace Game.Tests
             Assert.DoesNotContain("text: Resume", run.Look(4));
             Assert.True(bg(4) < bg(3), "resume restores the speed");
             Assert.Contains("text: Resume", run.Look(5));
+            Assert.DoesNotContain("text: Resume", run.Look(6));
             Assert.True(bg(6) < bg(5), "a second pause (focus) does not keep time stopped after resume");
-            Assert.Contains("scene: TITLE", run.Look(7));
+            Assert.True(bg(7) < bg(6));
+            Assert.Contains("scene: TITLE", run.Look(8));
             Assert.DoesNotContain("Exception", run.Output);
 
             var quit = GameRun.Play("--debug " + FAST, Cmds(StartGame, "wait 2", "focus false", "tap UIGameScene OnClickQuitButton", "look"));

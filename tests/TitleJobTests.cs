@@ -77,8 +77,9 @@ namespace Game.Tests
         [Fact]
         public void Job05_Options_ChangeIsAppliedSavedAndMusicOnRestartsTitleMusic()
         {
+            // Toggle#3 is the music's on-toggle; the close is pressed before the open animation ends.
             var first = new GameRun().Run("", ToTitle, ToMainMenu, "tap UIMainMenu OnClickOptionButton",
-                "wait 0.5", "tap UIOption OnBGMChange False", "look", "tap UIOption OnClickCloseBtn", "wait 0.5", "look");
+                "tap Toggle#3 set_isOn False", "look", "tap UIOption OnClickCloseBtn", "wait 0.7", "look");
             Assert.Contains("ui: UI_OPTION", first.Look(1));
             Assert.Contains("text: Music", first.Look(1));
             Assert.Contains("music: none", first.Look(1));
@@ -87,7 +88,7 @@ namespace Game.Tests
 
             // Same PlayerPrefs file: the next launch starts with the music off.
             var second = new GameRun(first.PrefsPath).Run("", "wait 3", "look", ToMainMenu,
-                "tap UIMainMenu OnClickOptionButton", "tap UIOption OnBGMChange True", "look");
+                "tap UIMainMenu OnClickOptionButton", "tap Toggle#3 set_isOn True", "look");
             Assert.Contains("scene: TITLE", second.Look(1));
             Assert.Contains("music: none", second.Look(1));
             Assert.Contains("music: BGM_TITLE", second.Look(2));

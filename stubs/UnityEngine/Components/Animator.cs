@@ -1,8 +1,10 @@
 // Plain stand-ins for UnityEngine.Animator and its info types (not the real engine). No curves are
 // evaluated: an Animator holds named states (host-side AddState: a name, a length in seconds and an
 // optional message sent to the object's behaviours when the state ends, as a clip's animation event
-// would). Play(name) and SetTrigger(name) enter the state of that name; a trigger naming no state is
-// kept as a parameter. The default state (host-side) is entered when the Animator is enabled.
+// would). Play(name) enters the state of that name at once; SetTrigger(name) enters it when the
+// current state ends (its end message sent first), as a transition with exit time does, or at once
+// when no state is playing or the current one has ended; a trigger naming no state is kept as a
+// parameter. The default state (host-side) is entered when the Animator is enabled.
 using System;
 using System.Collections.Generic;
 
@@ -63,6 +65,7 @@ namespace UnityEngine
         [NonSerialized] private State m_current;
         [NonSerialized] private float m_stateTime;
         [NonSerialized] private bool m_endSent;
+        [NonSerialized] private State m_pending;
         [NonSerialized] private bool m_playing;
         [NonSerialized] private List<AnimatorControllerParameter> m_parameters;
         [NonSerialized] private Dictionary<string, object> m_values;
@@ -124,6 +127,8 @@ namespace UnityEngine
                 m_endSent = true;
                 if (!string.IsNullOrEmpty(m_current.endMessage))
                     gameObject.SendMessage(m_current.endMessage);
+                if (m_pending != null)
+                    Enter(m_pending, 0f);
             }
         }
         #endregion
@@ -159,7 +164,9 @@ namespace UnityEngine
             if (!EnsurePlaying())
                 return;
             State state = FindState(name);
-            if (state != null)
+            if (state != null && m_current != null && m_stateTime < m_current.length)
+                m_pending = state;
+            else if (state != null)
                 Enter(state, 0f);
             else
                 SetParameter(name, true);
@@ -219,6 +226,7 @@ namespace UnityEngine
             m_current = state;
             m_stateTime = state != null ? normalizedTime * state.length : 0f;
             m_endSent = false;
+            m_pending = null;
         }
 
         /// <summary>

@@ -82,4 +82,13 @@ namespace UnityEngine.Events
             InvokePersistent(new object[0]);
         }
     }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(new object[] { arg0 });
+        }
+    }
 }
