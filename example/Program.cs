@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The engine's part: registers the scenes and prefabs, opens the first scene, then runs the
 /// commands read from standard input, one a line.
-///   dotnet run --project example -- [SCENE] [--debug NAME,NAME]
+///   dotnet run --project example -- [SCENE] [--debug NAME,NAME] [--start-stage N]
 /// </summary>
 public static class Program
 {
@@ -27,10 +27,19 @@ public static class Program
             {
                 Scenes.DebugSwitches.AddRange(args[++i].Split(',', StringSplitOptions.RemoveEmptyEntries));
             }
+            else if (args[i] == "--start-stage" && i + 1 < args.Length)
+            {
+                Scenes.StartStageIndex = int.Parse(args[++i]);
+            }
             else
             {
                 firstScene = ParseScene(args[i]);
             }
+        }
+        if (firstScene >= E_SCENE_INDEX.STAGE1 && firstScene <= E_SCENE_INDEX.STAGE5)
+        {
+            Console.WriteLine(firstScene + " is a stage scene, added by GAME: open GAME (with --start-stage N) instead");
+            return;
         }
 
         Prefabs.RegisterAll();
@@ -94,8 +103,21 @@ public static class Program
                 Drag(new Vector2(float.Parse(words[1]), float.Parse(words[2])), new Vector2(float.Parse(words[3]), float.Parse(words[4])));
                 break;
             case "gui":
-                EngineHost.PressGuiButton(string.Join(" ", words.Skip(1)));
+                string label = string.Join(" ", words.Skip(1));
+                int hash = label.LastIndexOf('#');
+                int n;
+                if (hash >= 0 && int.TryParse(label.Substring(hash + 1), out n))
+                {
+                    EngineHost.PressGuiButton(label.Substring(0, hash), n);
+                }
+                else
+                {
+                    EngineHost.PressGuiButton(label);
+                }
                 EngineHost.Step();
+                break;
+            case "set":
+                SetField(words[1], words[2], string.Join(" ", words.Skip(3)));
                 break;
             case "focus":
                 EngineHost.SetFocus(bool.Parse(words[1]));
@@ -115,22 +137,13 @@ public static class Program
     /// </summary>
     private static void Tap(string target, string methodName, string arg)
     {
-        string typeName = target;
-        int n = 1;
-        int hash = target.IndexOf('#');
-        if (hash >= 0)
-        {
-            typeName = target.Substring(0, hash);
-            n = int.Parse(target.Substring(hash + 1));
-        }
-
-        Type type = FindType(typeName);
-        Component component = Active(type).ElementAtOrDefault(n - 1);
+        Type type;
+        Component component = Target("tap", target, out type);
         if (component == null)
         {
-            Console.WriteLine("tap: no active " + target);
             return;
         }
+        string typeName = type.Name;
 
         int argCount = arg == null ? 0 : 1;
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
@@ -157,6 +170,50 @@ public static class Program
             Console.WriteLine(inner.GetType().Name + ": " + inner.Message);
             Console.WriteLine(inner.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
         }
+    }
+
+    /// <summary>
+    /// Sets a serialized field (any access, base classes included) of the Nth active component of a
+    /// class, as the inspector does.
+    /// </summary>
+    private static void SetField(string target, string fieldName, string value)
+    {
+        Type type;
+        Component component = Target("set", target, out type);
+        FieldInfo field = null;
+        for (Type t = type; component != null && t != null && field == null; t = t.BaseType)
+        {
+            field = t.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+        }
+        if (field == null)
+        {
+            Console.WriteLine("set: no field " + target + "." + fieldName);
+            return;
+        }
+        field.SetValue(component, Convert(value, field.FieldType));
+    }
+
+    /// <summary>
+    /// The Nth (from 1) active component of the class that TYPE[#N] names, or null (said on the screen).
+    /// </summary>
+    private static Component Target(string command, string target, out Type type)
+    {
+        string typeName = target;
+        int n = 1;
+        int hash = target.IndexOf('#');
+        if (hash >= 0)
+        {
+            typeName = target.Substring(0, hash);
+            n = int.Parse(target.Substring(hash + 1));
+        }
+
+        type = FindType(typeName);
+        Component component = Active(type).ElementAtOrDefault(n - 1);
+        if (component == null)
+        {
+            Console.WriteLine(command + ": no active " + target);
+        }
+        return component;
     }
 
     private static object Convert(string text, Type type)

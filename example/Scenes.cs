@@ -13,6 +13,11 @@ public static class Scenes
     /// </summary>
     public static List<string> DebugSwitches = new List<string>();
 
+    /// <summary>
+    /// SystemManager's inspector value m_startStageIndex (the stage a run that starts in GAME begins at).
+    /// </summary>
+    public static int StartStageIndex;
+
     public static void RegisterAll()
     {
         for (E_SCENE_INDEX index = E_SCENE_INDEX.START; index < E_SCENE_INDEX.MAX; index++)
@@ -33,11 +38,14 @@ public static class Scenes
                 MainCamera();
                 break;
             case E_SCENE_INDEX.TITLE:
+                // Opened directly, TITLE and GAME set the system up themselves, as LOADING does.
+                System(false);
                 new GameObject("TitleSceneMain", typeof(TitleSceneMain));
                 MainCamera();
                 break;
             case E_SCENE_INDEX.GAME:
                 // The camera comes with the stage scene added over this one.
+                System(false);
                 new GameObject("GameSceneMain", typeof(GameSceneMain));
                 break;
             case E_SCENE_INDEX.LOADING:
@@ -66,6 +74,7 @@ public static class Scenes
         SystemManager system = go.AddComponent<SystemManager>();
         SimpleFps fps = go.AddComponent<SimpleFps>();
         Make.Set(system, "m_isTestScene", isTestScene);
+        Make.Set(system, "m_startStageIndex", StartStageIndex);
         system.curPlayerWeaponType = E_WEAPON_TYPE.WEAPON_TYPE_A;
         system.playerCtrLifeCountMax = 3;
         system.playerCtrLifeCount = 3;

@@ -232,7 +232,8 @@ namespace Game.Tests
         [Fact]
         public void Job17_DialogueTestScene_GuiButtonOpensEachDialogueForTheStage()
         {
-            var run = GameRun.Play("DIALOGUE_TEST", "wait 0.5", "look", "gui ENTER_STAGE", "wait 1", "look", "gui CLEAR_BOSS", "wait 1", "look");
+            var run = GameRun.Play("DIALOGUE_TEST", "wait 0.5", "look", "gui ENTER_STAGE", "wait 1", "look", "gui CLEAR_BOSS", "wait 1", "look",
+                "set DialogueTestSceneMain m_currentStageNumber 3", "gui ENTER_BOSS", "wait 1", "look");
             Assert.Contains("scene: DIALOGUE_TEST", run.Look(1));
             Assert.DoesNotContain("ui: UI_DIALOGUE", run.Look(1));
             Assert.Contains("text: Commander", run.Look(2));
@@ -240,6 +241,7 @@ namespace Game.Tests
             Assert.Single(run.Look(3), "ui: UI_DIALOGUE");
             Assert.Contains("text: Boss 1", run.Look(3));
             Assert.Contains("text: This cannot be...", run.Look(3));
+            Assert.Contains("text: Boss 3", run.Look(4));
             Assert.DoesNotContain("Exception", run.Output);
         }
 
@@ -247,12 +249,13 @@ namespace Game.Tests
         public void Job18_Debug_TestGuiFpsBackquoteAndAlpha1KillsTheForcedBoss()
         {
             var run = GameRun.Play("--debug " + FAST + ",isForceBossStart,isShowTestGUI,showFps", Cmds("wait 2.5", "look",
-                "gui ▲", "wait 0.1", "look", "gui ▼", "gui ▼", "wait 0.1", "look", "key BackQuote",
+                "gui ▲", "gui ▲#2", "wait 0.1", "look", "gui ▼", "gui ▼", "wait 0.1", "look", "key BackQuote",
                 "tap UITitleMenu OnClickStartButton", "tap UIMainMenu OnClickStartButton", "wait 3.8", "look", "key Alpha1", "wait 3", "look"));
             Assert.Contains("text: MoveSpeed : 10", run.Look(1));
             Assert.Contains("text: TouchDelta : 1", run.Look(1));
             Assert.Contains(run.Look(1), l => l.StartsWith("text: ") && l.EndsWith("ms") && l.Contains(" fps "));
             Assert.Contains("text: MoveSpeed : 10.01", run.Look(2));
+            Assert.Contains("text: TouchDelta : 1.01", run.Look(2));
             Assert.Contains("text: MoveSpeed : 9.99", run.Look(3));
             Assert.Contains("Debug.Break", run.Output);
             Assert.Contains("music: BGM_BOSS", run.Look(4));
@@ -262,6 +265,11 @@ namespace Game.Tests
             Assert.DoesNotContain("ui: UI_SCRIPTING", run.Output);
             Assert.DoesNotContain("text: 3", Lines(run.Output));
             Assert.DoesNotContain("Exception", run.Output);
+
+            // GAME opened directly begins at SystemManager's start stage (from 0).
+            var direct = GameRun.Play("GAME --start-stage 2 --debug " + FAST, "wait 1", "look");
+            Assert.Contains("scene: STAGE3", direct.Look(1));
+            Assert.DoesNotContain("Exception", direct.Output);
         }
         #endregion
 

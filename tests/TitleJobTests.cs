@@ -237,6 +237,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ScenesOpenedDirectly_TitleSetsTheSystemUp_StageSceneRefused()
+        {
+            var title = GameRun.Play("TITLE", "wait 0.5", "look");
+            Assert.Contains("ui: UI_TITLE_MENU", title.Look(1));
+            Assert.Contains("music: BGM_TITLE", title.Look(1));
+            var stage = GameRun.Play("STAGE1", "look");
+            Assert.Contains("STAGE1 is a stage scene", stage.Output);
+            Assert.DoesNotContain("look>", stage.Output);
+            Assert.DoesNotContain("Exception", title.Output + stage.Output);
+        }
+
+        [Fact]
         public void MainMenu_BackTogglesQuitPrompt_NoHides_YesQuits_Facebook()
         {
             var run = GameRun.Play("", ToTitle, ToMainMenu, "tap UIMainMenu OnClickFaceBookButton",

@@ -88,8 +88,8 @@ namespace UnityEngine
             Input.s_queuedPointer.Enqueue(new KeyValuePair<Vector2, bool>(screenPos, down));
         }
 
-        /// <summary>On the next frame, GUI.Button with this text returns true (once).</summary>
-        public static void PressGuiButton(string label) { GUI.s_queuedPresses.Add(label ?? ""); }
+        /// <summary>On the next frame, the Nth GUI.Button drawn with this text returns true (once).</summary>
+        public static void PressGuiButton(string label, int n = 1) { GUI.s_queuedPresses.Add(new KeyValuePair<string, int>(label ?? "", n)); }
 
         /// <summary>The labels that the last frame's OnGUI drew, with their text colour.</summary>
         public static IList<KeyValuePair<string, Color>> GuiLabels { get { return GUI.s_labels; } }

@@ -113,12 +113,16 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
-    /// <summary>Immediate-mode GUI: nothing is drawn; Button returns true once when the host pressed that label.</summary>
+    /// <summary>
+    /// Immediate-mode GUI: nothing is drawn; Button returns true once when the host pressed that
+    /// label, on the Nth button drawn with it in the frame.
+    /// </summary>
     public static class GUI
     {
-        internal static readonly List<string> s_queuedPresses = new List<string>();
-        internal static readonly List<string> s_pressed = new List<string>();
+        internal static readonly List<KeyValuePair<string, int>> s_queuedPresses = new List<KeyValuePair<string, int>>();
+        internal static readonly List<KeyValuePair<string, int>> s_pressed = new List<KeyValuePair<string, int>>();
         internal static readonly List<KeyValuePair<string, Color>> s_labels = new List<KeyValuePair<string, Color>>();
+        private static readonly Dictionary<string, int> s_drawn = new Dictionary<string, int>();
 
         internal static void ApplyFrame()
         {
@@ -126,11 +130,19 @@ namespace UnityEngine
             s_pressed.AddRange(s_queuedPresses);
             s_queuedPresses.Clear();
             s_labels.Clear();
+            s_drawn.Clear();
         }
 
         public static void Label(Rect position, string text) { s_labels.Add(new KeyValuePair<string, Color>(text, Color.white)); }
         public static void Label(Rect position, string text, GUIStyle style) { s_labels.Add(new KeyValuePair<string, Color>(text, style.normal.textColor)); }
 
-        public static bool Button(Rect position, string text) { return s_pressed.Remove(text ?? ""); }
+        public static bool Button(Rect position, string text)
+        {
+            text = text ?? "";
+            int n;
+            s_drawn.TryGetValue(text, out n);
+            s_drawn[text] = ++n;
+            return s_pressed.Remove(new KeyValuePair<string, int>(text, n));
+        }
     }
 }
