@@ -103,17 +103,9 @@ public static class Program
                 Drag(new Vector2(float.Parse(words[1]), float.Parse(words[2])), new Vector2(float.Parse(words[3]), float.Parse(words[4])));
                 break;
             case "gui":
-                string label = string.Join(" ", words.Skip(1));
-                int hash = label.LastIndexOf('#');
                 int n;
-                if (hash >= 0 && int.TryParse(label.Substring(hash + 1), out n))
-                {
-                    EngineHost.PressGuiButton(label.Substring(0, hash), n);
-                }
-                else
-                {
-                    EngineHost.PressGuiButton(label);
-                }
+                string label = Numbered(string.Join(" ", words.Skip(1)), out n);
+                EngineHost.PressGuiButton(label, n);
                 EngineHost.Step();
                 break;
             case "set":
@@ -143,14 +135,13 @@ public static class Program
         {
             return;
         }
-        string typeName = type.Name;
 
         int argCount = arg == null ? 0 : 1;
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= argCount && m.GetParameters().Length >= argCount);
         if (method == null)
         {
-            Console.WriteLine("tap: no method " + typeName + "." + methodName);
+            Console.WriteLine("tap: no method " + type.Name + "." + methodName);
             return;
         }
 
@@ -180,8 +171,12 @@ public static class Program
     {
         Type type;
         Component component = Target("set", target, out type);
+        if (component == null)
+        {
+            return;
+        }
         FieldInfo field = null;
-        for (Type t = type; component != null && t != null && field == null; t = t.BaseType)
+        for (Type t = type; t != null && field == null; t = t.BaseType)
         {
             field = t.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
         }
@@ -198,22 +193,28 @@ public static class Program
     /// </summary>
     private static Component Target(string command, string target, out Type type)
     {
-        string typeName = target;
-        int n = 1;
-        int hash = target.IndexOf('#');
-        if (hash >= 0)
-        {
-            typeName = target.Substring(0, hash);
-            n = int.Parse(target.Substring(hash + 1));
-        }
-
-        type = FindType(typeName);
+        int n;
+        type = FindType(Numbered(target, out n));
         Component component = Active(type).ElementAtOrDefault(n - 1);
         if (component == null)
         {
             Console.WriteLine(command + ": no active " + target);
         }
         return component;
+    }
+
+    /// <summary>
+    /// "NAME#N" gives NAME and N; without a number after the last '#', the whole text and 1.
+    /// </summary>
+    private static string Numbered(string text, out int n)
+    {
+        int hash = text.LastIndexOf('#');
+        if (hash >= 0 && int.TryParse(text.Substring(hash + 1), out n))
+        {
+            return text.Substring(0, hash);
+        }
+        n = 1;
+        return text;
     }
 
     private static object Convert(string text, Type type)
