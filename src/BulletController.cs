@@ -230,6 +230,7 @@ public class BulletController : ObjectPoolCtrl {
 			break;
 		case E_BULLET_DIRECTION.S:
 			m_moveTranslate.y = -m_speed;
+			m_viewAngleZ = 180f;
 			m_angleZ = 180f;
 			break;
 		case E_BULLET_DIRECTION.SE:
@@ -246,6 +247,7 @@ public class BulletController : ObjectPoolCtrl {
 		case E_BULLET_DIRECTION.NE:
 			m_moveTranslate.x = m_speed;
 			m_moveTranslate.y = m_speed;
+			m_viewAngleZ = -45f;
 			m_angleZ = 135f;
 			break;
 		}

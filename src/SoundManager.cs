@@ -23,7 +23,7 @@ public class SoundManager : BaseSoundManager<SoundManager>
           {
             yield return null;
           }
-          m_preloadSound.Add(soundName, resRequest.GetAsset<AudioClip>());
+          m_preloadSound[soundName] = resRequest.GetAsset<AudioClip>();
         }
       }
     }

@@ -32,26 +32,18 @@ public class EffectControllerObjectStruct
             // lStackIndex counts finished parts and lStackMax counts non-null parts; inOnFinish
             // fires once, when the last part reports in.
             int lStackIndex = 0;
-            int lStackMax = 0;
+            int lStackMax = effectObjectList.FindAll(x => x != null).Count;
             for (int i = 0; i < effectObjectList.Count; i++)
             {
                 GameObject lEffectObject = effectObjectList[i];
                 if (lEffectObject != null)
                 {
-                    // lStackMax grows inside the same loop that starts the waits, so a part that
-                    // finishes synchronously can see a smaller max and fire inOnFinish early. With
-                    // parts A and B that both finish at once, A sees 1 of 1 and fires, then B sees
-                    // 2 of 2 and fires again.
-                    lStackMax++;
                     {
                         // 액티브
                         lEffectObject.SetActive(true);
                         // 파티클 액션, 애니메이션 액션
                         if (inDuration <= 0)
                         {
-                            // A zero-length part without an Animator never calls back from
-                            // DoFxFinishDuration, so if any such part exists inOnFinish never
-                            // fires.
                             TKEffectController.DoFxFinishDuration(lEffectObject, 0f, () =>
                             {
                                 lStackIndex++;
@@ -504,10 +496,10 @@ public class TKEffectController : MonoBehaviour
             // Delay Action
             if (lLength <= 0)
             {
+                if (inOnFinish != null) inOnFinish();
             }
             else
             {
-                // If the total length stays at 0 or below, inOnFinish is never called.
                 TKInGameTimer.Delay(lLength, () =>
                 {
                     if (inOnFinish != null) inOnFinish();

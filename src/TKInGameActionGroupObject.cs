@@ -121,6 +121,7 @@ public class TKInGameActionGroupObject
         // Skipping is allowed only while the ordered run is in progress. The flag goes on the
         // group and on every action, and it is turned off again just before the caller's finish
         // callback.
+        this.isSkip = false;
         this.SetSkipable(true);
         this.DoActionOrderNext(() =>
         {
@@ -809,14 +810,20 @@ public class TKInGameAnimatorController : MonoBehaviour
         string lCheckAniName = inAniName;
 
         this.curAniTweenObject = new TKInGameTweenObject();
+        TKInGameTweenObject lTweenObject = this.curAniTweenObject;
         TKInGameEventBase lEventInfo = new TKInGameEventBase();
         MonoSingletonForOneScene<TKInGameEventManager>.ins.AddEvent(lEventInfo);
-        // The event waits each frame until layer 0 is in the requested state. If the animator is
-        // gone or has no clip, the event removes itself and calls finish right away. Otherwise it
-        // returns false, so the manager keeps it.
+        // The event waits each frame until layer 0 is in the requested state. If a newer request
+        // replaced this one, the event removes itself. If the animator is gone or has no clip, the
+        // event removes itself and calls finish right away. Otherwise it returns false, so the
+        // manager keeps it.
         lEventInfo.onCheckListener = (TKInGameEventBase inStruct) =>
         {
-            if (this.ani == null || this.ani.GetCurrentAnimatorClipInfo(0) == null || this.ani.GetCurrentAnimatorClipInfo(0).Length == 0)
+            if (this.curAniTweenObject != lTweenObject)
+            {
+                MonoSingletonForOneScene<TKInGameEventManager>.ins.SubEvent(lEventInfo);
+            }
+            else if (this.ani == null || this.ani.GetCurrentAnimatorClipInfo(0) == null || this.ani.GetCurrentAnimatorClipInfo(0).Length == 0)
             {
                 MonoSingletonForOneScene<TKInGameEventManager>.ins.SubEvent(lEventInfo);
                 if (inOnFinish != null)

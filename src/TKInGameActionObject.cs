@@ -92,6 +92,7 @@ public class TKInGameActionObject
         if (DoActionInit()) return;
         curActionNo = 1;
         isSkipable = true;
+        isSkip = false;
         // DoActionStart
         actionStart.DoAction(() =>
         {
@@ -115,8 +116,8 @@ public class TKInGameActionObject
     /// <param name="inOnFinish"></param>
     public void DoReAction(Action inOnFinish = null)
     {
-        // Clearing the status lets a finished object run again. Skip, pause and action flags are
-        // left as they are.
+        // Clearing the status lets a finished object run again. Pause and action flags are left as
+        // they are.
         curActionStatus = eStatus.None;
         DoAction(inOnFinish);
     }

@@ -79,9 +79,7 @@ public class TKInGameTimer : TKInGameEventBase
             if (!isIgnoreTimeScale)
             {
                 currentTime = Time.time + startTime;
-                // Scaled time uses the smoothed delta, so elapsed time drifts slightly from real
-                // scaled seconds.
-                currentDuration += Time.smoothDeltaTime;
+                currentDuration += Time.deltaTime;
             }
             else
             {

@@ -183,6 +183,7 @@ public sealed class UIGameScene : BaseUI<E_UI_TYPE>
   {
     // Defaults to 0 when the event carries no boss_hp.
     var bossHP = evt.GetDataToType<int>( "boss_hp", 0 );
+    m_bossHP.gameObject.SetActive( true );
     m_bossHP.text = bossHP.ToString();
 
   }
@@ -203,6 +204,7 @@ public sealed class UIGameScene : BaseUI<E_UI_TYPE>
   private void OnEventBossAttacked( BaseEvent<E_GAME_EVENT> evt )
   {
     var bossHP = evt.GetDataToType<int>( "boss_hp", 0 );
+    m_bossHP.text = bossHP.ToString();
 
     // Progress 1 and 2 trigger the 70% and 30% boss dialogues; missing or non-positive progress
     // shows nothing.

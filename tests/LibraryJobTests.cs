@@ -161,6 +161,11 @@ namespace Game.Tests
             Assert.Equal(0, byClip);
             Frames(2);
             Assert.Equal(1, byClip);
+            // Parts with no animator, clip or particles have no length: shown, they finish at once.
+            var still = new EffectControllerObjectStruct { effectObjectList = { new GameObject("a"), new GameObject("b") } };
+            still.DoShow(0f, () => byClip++);
+            TKEffectController.DoFxHide(still.effectObjectList[0]);
+            Assert.Equal((2, false), (byClip, still.effectObjectList[0].activeSelf));
 
             var anchor = new GameObject("anchor");
             anchor.transform.position = new Vector3(3, 0, 0);

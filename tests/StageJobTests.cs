@@ -161,8 +161,9 @@ namespace Game.Tests
             var run = GameRun.Play("--debug isSkipPrologue,isSkipStageCountdown,isForceBossStart,isAutoDialogNext",
                 Cmds(StartGame, "wait 2", "look", Every(1, 15), "key Alpha1", Every(1, 4)));
             Assert.Contains("music: BGM_STAGE_01", run.Look(1));
-            InOrder(run.Output, "music: BGM_BOSS", "text: So you made it this far.", "text: Step aside or fall.", "text: You are stronger than I thought.",
-                "sprite: BossDead", "text: This cannot be...");
+            // The boss HP text shows at entry (20) and follows the hits.
+            InOrder(run.Output, "music: BGM_BOSS", "text: 20", "text: So you made it this far.", "text: Step aside or fall.", "text: 19",
+                "text: You are stronger than I thought.", "sprite: BossDead", "text: This cannot be...");
             int talk = FirstLook(run, "text: Boss 1");
             Assert.Equal(SpriteAt(run.Look(talk - 1), "bg_stage1").y, SpriteAt(run.Look(talk), "bg_stage1").y);
             Assert.DoesNotContain(run.Look(talk), l => l.StartsWith("sprite: EnemyBullet "));

@@ -102,6 +102,7 @@ namespace Game.Tests
                 "tap UIMainMenu OnClickAlbumButton", "wait 1", "look",
                 "tap AlbumThumbnailSlot#1 OnSelectSlot", "look",
                 "tap UIAlbum OnClickHideButton", "look", "tap UIAlbum OnClickScreenButton", "look",
+                "tap UIAlbum OnClickHideButton", "key Escape", "tap AlbumThumbnailSlot#1 OnSelectSlot", "look",
                 "tap UIAlbum OnClickBackButton", "look", "tap UIMainAlbum OnClickBackButton", "look");
             var gallery = run.Look(1);
             // One slot per Album row (8): those unlocked show their thumbnail, the others the lock.
@@ -115,10 +116,12 @@ namespace Game.Tests
             Assert.Contains("text: Next", run.Look(2));
             Assert.DoesNotContain("text: Next", run.Look(3));
             Assert.Contains("text: Next", run.Look(4));
-            Assert.DoesNotContain("ui: UI_ALBUM", run.Look(5));
-            Assert.Contains("ui: UI_MAIN_ALBUM", run.Look(5));
-            Assert.Contains("ui: UI_MAIN_MENU", run.Look(6));
-            Assert.DoesNotContain("ui: UI_MAIN_ALBUM", run.Look(6));
+            // Hidden controls, the viewer closed by the back key: the next open shows them again.
+            Assert.Contains("text: Next", run.Look(5));
+            Assert.DoesNotContain("ui: UI_ALBUM", run.Look(6));
+            Assert.Contains("ui: UI_MAIN_ALBUM", run.Look(6));
+            Assert.Contains("ui: UI_MAIN_MENU", run.Look(7));
+            Assert.DoesNotContain("ui: UI_MAIN_ALBUM", run.Look(7));
             Assert.DoesNotContain("Exception", run.Output);
         }
 
