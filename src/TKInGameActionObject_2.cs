@@ -51,6 +51,7 @@ public class TKInGameActionObject_2
         // Each step moves on only when its virtual hook calls the callback it was given. The base
         // hooks never call it, so without overrides the chain stops at Start.
         if (DoActionInit()) return;
+        isSkip = false;
         DoActionStart(() =>
         {
             DoActionPlaying(() =>
