@@ -35,11 +35,11 @@ public class BulletFactory {
 	}
 
 	public static void CreateBulletType2(GameObject bulletPrefab, Transform startPos, float intervalAngle) {
-		int num = 8;
+		int bulletCount = 8;
 		// Integer division gives 45° spacing for 8 bullets. A count that does not divide 360 would
 		// truncate.
-		float angle = (360 / num);
-		for(int i=0;i<num;i++) {
+		float angle = (360 / bulletCount);
+		for(int i=0;i<bulletCount;i++) {
 			GameObject bulletObj = GameObject.Instantiate(bulletPrefab);
 			Vector3 lVecScale = bulletObj.transform.localScale;
 

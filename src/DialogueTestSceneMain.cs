@@ -4,7 +4,7 @@ using UnityEngine;
 
 public sealed class DialogueTestSceneMain : BaseSceneMain {
 
-    private UIDialogue m_uiScript = null;
+    private UIDialogue m_uiDialogue = null;
 
     [SerializeField]
     private int m_currentStageNumber = 1;
@@ -34,13 +34,13 @@ public sealed class DialogueTestSceneMain : BaseSceneMain {
 
 
         // The previous dialogue is closed first, so only one test dialogue is open at a time.
-        if (m_uiScript != null) {
-            m_uiScript.Close();
+        if (m_uiDialogue != null) {
+            m_uiDialogue.Close();
         }
         
-        m_uiScript = (UIDialogue)DontDestroyGameObjectSingleton<UIManager>.Instance.OpenUI( E_UI_TYPE.UI_DIALOGUE );
+        m_uiDialogue = (UIDialogue)DontDestroyGameObjectSingleton<UIManager>.Instance.OpenUI( E_UI_TYPE.UI_DIALOGUE );
 
-        m_uiScript.OpenDialgoue(dialogueType);
+        m_uiDialogue.OpenDialgoue(dialogueType);
     }
 
    
@@ -50,10 +50,10 @@ public sealed class DialogueTestSceneMain : BaseSceneMain {
         // One button for each dialogue type whose value is between 1 and 5, each 150 pixels wide,
         // laid out in a row.
         for (int i = 1; i <= 5; i++) {
-            var targetEnum = ((E_DIALOGUE_TYPE)i);
+            var dialogueType = ((E_DIALOGUE_TYPE)i);
 
-            if (GUI.Button(new Rect((i - 1) * 150 + 10, 10f, 150, 50), targetEnum.ToString() )) {
-                OpenDialogue(targetEnum);
+            if (GUI.Button(new Rect((i - 1) * 150 + 10, 10f, 150, 50), dialogueType.ToString() )) {
+                OpenDialogue(dialogueType);
             }
 
         }

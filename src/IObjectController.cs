@@ -47,14 +47,14 @@ public abstract class IObjectController : MonoBehaviour
     protected virtual void Explosion()
     {
         var fxGo = DontDestroyGameObjectSingleton<PlayManager>.Instance.CreateFlightExplosion(transform);
-        EffectController fw = fxGo.GetComponent<EffectController>();
+        EffectController effectCtr = fxGo.GetComponent<EffectController>();
         Transform tSetParent = null;
         if (DontDestroyGameObjectSingleton<PlayManager>.Instance != null && DontDestroyGameObjectSingleton<PlayManager>.Instance.curGamePlayParent != null)
         {
             tSetParent = DontDestroyGameObjectSingleton<PlayManager>.Instance.curGamePlayParent.fxParent;
         }
         fxGo.transform.SetParent(tSetParent);
-        fw.Play();
+        effectCtr.Play();
     }
 
     public virtual void Die()

@@ -49,16 +49,16 @@ public class InGameGamePlayParent : MonoBehaviour {
 
         	parentTable.Add(ePlayGameParentType.PlayGame, trans);
 
-	        foreach(ePlayGameParentType mvt in Enum.GetValues(typeof(ePlayGameParentType))) {
-	        	if( mvt == ePlayGameParentType.PlayGame )
+	        foreach(ePlayGameParentType parentType in Enum.GetValues(typeof(ePlayGameParentType))) {
+	        	if( parentType == ePlayGameParentType.PlayGame )
 	        		continue;
 
-	        	GameObject child = new GameObject(mvt.ToString());
+	        	GameObject child = new GameObject(parentType.ToString());
 
 	        	child.transform.SetParent(trans);
 	        	child.transform.position = Vector3.zero;
 
-	        	parentTable.Add(mvt, child.transform);
+	        	parentTable.Add(parentType, child.transform);
 	        }
 
 	        // Only these five fields are filled from the table; the others keep whatever the

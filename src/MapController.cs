@@ -43,14 +43,14 @@ public class MapController : MonoBehaviour {
         PlayManager.Instance.SetEnemyList(GetComponentsInChildren<IEnemyController>(true).ToList() );
        
 
-        var test_sr = m_boundBgGO.GetComponent<SpriteRenderer>();
+        var bgSpriteRenderer = m_boundBgGO.GetComponent<SpriteRenderer>();
 
-        var spriteBounds = test_sr.sprite;
-        var spriteBoundHeight = Camera.main.orthographicSize;
+        var bgSprite = bgSpriteRenderer.sprite;
+        var cameraHalfHeight = Camera.main.orthographicSize;
         // Example: a sprite 20 units tall at scale 1 with orthographic size 5 gives totalHeight 20
         // and m_finishTotalHeight 15, and the map stops once its y reaches -15.
-        var totalHeight = m_boundBgGO.transform.lossyScale.y * spriteBounds.bounds.size.y;
-        m_finishTotalHeight = totalHeight - spriteBoundHeight;
+        var totalHeight = m_boundBgGO.transform.lossyScale.y * bgSprite.bounds.size.y;
+        m_finishTotalHeight = totalHeight - cameraHalfHeight;
         // Places the background so that its bottom edge sits on the bottom edge of the camera view
         // at the start.
         var newPosY = totalHeight * 0.5f - Camera.main.orthographicSize;

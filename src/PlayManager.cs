@@ -242,9 +242,9 @@ public class PlayManager : DontDestroyGameObjectSingleton<PlayManager>
 
   public GameObject CreateBulltExplosion(Transform parent)
   {
-    var flightExplosion = Instantiate(BulletExplosionPrefab, FrameworkDefinition.INSTANTIATE_POS, Quaternion.identity) as GameObject;
-    FrameworkDefinition.ResetTransform(flightExplosion.transform, parent);
-    return flightExplosion;
+    var bulletExplosion = Instantiate(BulletExplosionPrefab, FrameworkDefinition.INSTANTIATE_POS, Quaternion.identity) as GameObject;
+    FrameworkDefinition.ResetTransform(bulletExplosion.transform, parent);
+    return bulletExplosion;
   }
 
   public void LoadOptions()
@@ -349,8 +349,8 @@ public class PlayManager : DontDestroyGameObjectSingleton<PlayManager>
   protected void OnEventBossAttacked(BaseEvent<E_GAME_EVENT> evt)
   {
     // Missing progress reads as -1, so the event is ignored unless progress is positive.
-    int hp = evt.GetDataToType<int>("boss_progress", -1);
-    if (hp <= 0) return;
+    int bossProgress = evt.GetDataToType<int>("boss_progress", -1);
+    if (bossProgress <= 0) return;
 
     EnableGamePlaying = false;
     DestoryBullets();

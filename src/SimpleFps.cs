@@ -22,12 +22,12 @@ public class SimpleFps : MonoBehaviour
     frames = 0;
 
     // Scales the font to screen density with 160 dpi as 1x; at 320 dpi, size 14 becomes 28.
-    float indensity = Screen.dpi / 160;
+    float densityScale = Screen.dpi / 160;
     textStyle.alignment = TextAnchor.UpperRight;
     textStyle.wordWrap = true;
     textStyle.padding = new RectOffset(0, 0, 0, 0);
     textStyle.fontStyle = FontStyle.Bold;
-    textStyle.fontSize = (int)System.Math.Round(indensity * textSize);
+    textStyle.fontSize = (int)System.Math.Round(densityScale * textSize);
     textStyle.normal.textColor = Color.green;
   }
 

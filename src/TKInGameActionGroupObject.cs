@@ -800,8 +800,8 @@ public class TKInGameAnimatorController : MonoBehaviour
         // pull the animator out of the requested state.
         for (int i = 0; i < this.ani.parameters.Length; i++)
         {
-            AnimatorControllerParameter lAni = this.ani.parameters[i];
-            this.ani.ResetTrigger(lAni.nameHash);
+            AnimatorControllerParameter lParameter = this.ani.parameters[i];
+            this.ani.ResetTrigger(lParameter.nameHash);
         }
         this.curAniName = inAniName;
         // Layer 0, normalized time 0: the state always restarts from its start, even if it is

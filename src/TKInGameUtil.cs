@@ -590,19 +590,19 @@ public class TKInGameUtil
         {
             for (int mainLoopCount = 0; mainLoopCount < inTableList.Count; mainLoopCount++)
             {
-                object type = inTableList[mainLoopCount];
-                FieldInfo field = type.GetType().GetField(inKeyname, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                object value = field.GetValue(type);
+                object row = inTableList[mainLoopCount];
+                FieldInfo field = row.GetType().GetField(inKeyname, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                object value = field.GetValue(row);
                 System.Type typeValue = value.GetType();
 
                 if (returnObject == null)
                 {
-                    returnObject = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeValue, typeof(List<>).MakeGenericType(type.GetType())));
+                    returnObject = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeValue, typeof(List<>).MakeGenericType(row.GetType())));
                 }
 
                 if (!returnObject.Contains(value))
                 {
-                    IList addDataList = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetType()));
+                    IList addDataList = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(row.GetType()));
                     returnObject.Add(value, addDataList);
                 }
 
@@ -610,7 +610,7 @@ public class TKInGameUtil
 
                 if (nowDataList != null)
                 {
-                    nowDataList.Add(type);
+                    nowDataList.Add(row);
                 }
             }
         }

@@ -51,7 +51,7 @@ public sealed class UIScripting : BaseUI<E_UI_TYPE>
         StartCoroutine(WaitForNextDialogue(0f));
     }
 
-    private void DisplayNextProglogue()
+    private void DisplayNextDialogue()
     {
         // Dequeue throws when the queue is empty; callers only reach this with at least one line
         // waiting.
@@ -71,7 +71,7 @@ public sealed class UIScripting : BaseUI<E_UI_TYPE>
     private IEnumerator WaitForNextDialogue(float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
-        DisplayNextProglogue();
+        DisplayNextDialogue();
     }
 
 
