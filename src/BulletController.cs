@@ -139,11 +139,9 @@ public class BulletController : ObjectPoolCtrl {
 
 		if (this.eTargetType == E_BULLET_TARGETTYPE.Direction)
 		{
-			Vector3 a = this.m_transform.position;
 			// Translate works in local space, so the bullet's rotation (m_angleZ) decides the
 			// direction of travel on screen.
 			this.m_transform.Translate(this.m_moveTranslate);
-			Vector3 b = this.m_transform.position;
 		}
 		else if (this.eTargetType == E_BULLET_TARGETTYPE.PlayerObject && targetPosObject != null)
 		{

@@ -195,8 +195,7 @@ public class FireController : MonoBehaviour
                     bullet.SetMoveTranslate(lVecMove);
                 }
 
-                Transform tSetParent = null;
-                bulletGO.transform.SetParent(tSetParent);
+                bulletGO.transform.SetParent(null);
                 // Detached to the scene root first so later movement of this enemy does not carry
                 // bullets along.
                 bulletGO.transform.position = this.transform.position;
@@ -278,8 +277,7 @@ public class FireController : MonoBehaviour
 
             BulletController bullet = bulletGO.GetComponent<BulletController>();
             bullet.Set(isEnemy, m_direction, m_bulletPower, m_addRotate, 0);
-            Transform tSetParent = null;
-            bulletGO.transform.SetParent(tSetParent);
+            bulletGO.transform.SetParent(null);
             bullet.Shoot();
         }
     }
