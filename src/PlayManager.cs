@@ -20,11 +20,11 @@ public class PlayManager : DontDestroyGameObjectSingleton<PlayManager>
 
     public bool isGamePause;
     public bool isGamePauseAble;
+    public float orgTimeScale = 1.0f;
     /// <summary>
     /// curTimeScale holds the time scale saved at pause so resume can restore it rather than
     /// forcing 1.
     /// </summary>
-    public float orgTimeScale = 1.0f;
     public float curTimeScale = 1.0f;
   }
   #endregion // Class

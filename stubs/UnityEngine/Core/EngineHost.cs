@@ -418,7 +418,7 @@ namespace UnityEngine
         private sealed class Message
         {
             public MethodInfo method;
-            public int parameters;
+            public int parameterCount;
         }
 
         /// <summary>The method named name on the most-derived class (up to MonoBehaviour) that declares it, any access.</summary>
@@ -447,7 +447,7 @@ namespace UnityEngine
                     break;
                 }
             }
-            Message message = found == null ? null : new Message { method = found, parameters = found.GetParameters().Length };
+            Message message = found == null ? null : new Message { method = found, parameterCount = found.GetParameters().Length };
             s_messageCache[key] = message;
             return message;
         }
@@ -458,7 +458,7 @@ namespace UnityEngine
             Message m = FindMessage(mb.GetType(), name, hasArg ? 1 : 0);
             if (m == null)
                 return false;
-            object result = Call(m.method, mb, m.parameters == 0 ? null : new[] { arg });
+            object result = Call(m.method, mb, m.parameterCount == 0 ? null : new[] { arg });
             if (result is IEnumerator routine && mb.m_gameObject != null && mb.m_gameObject.activeInHierarchy && !mb.m_destroyed)
                 StartCoroutine(mb, routine);
             return true;
@@ -582,18 +582,18 @@ namespace UnityEngine
                     co.m_stack.Pop();
                     continue;
                 }
-                object y = e.Current;
-                if (y is IEnumerator nested)
+                object yielded = e.Current;
+                if (yielded is IEnumerator nested)
                 {
                     co.m_stack.Push(nested);
                     continue;
                 }
                 co.m_waitFrame = s_frameCount + 1;
-                if (y is WaitForSeconds wait)
+                if (yielded is WaitForSeconds wait)
                     co.m_waitTime = s_time + wait.m_seconds;
-                else if (y is Coroutine other)
+                else if (yielded is Coroutine other)
                     co.m_waitCoroutine = other;
-                else if (y is AsyncOperation op)
+                else if (yielded is AsyncOperation op)
                     co.m_waitOperation = op;
                 return;
             }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        // Host queues, consumed when a frame starts (Engine.ApplyInput).
+        // Host queues, consumed when a frame starts (ApplyFrame, called by Engine.Step).
         internal static readonly List<KeyCode> s_queuedKeys = new List<KeyCode>();
         internal static readonly Queue<KeyValuePair<Vector2, bool>> s_queuedPointer = new Queue<KeyValuePair<Vector2, bool>>();
 
