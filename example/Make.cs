@@ -32,16 +32,25 @@ public static class Make
     /// </summary>
     public static void Set(object target, string field, object value)
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        FieldInfo info = Field(target.GetType(), field);
+        if (info == null)
         {
-            FieldInfo info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
+            throw new MissingFieldException(target.GetType().Name, field);
         }
-        throw new MissingFieldException(target.GetType().Name, field);
+        info.SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The field of that name (any access) in the type or its base classes, or null.
+    /// </summary>
+    public static FieldInfo Field(Type type, string field)
+    {
+        FieldInfo info = null;
+        for (; type != null && info == null; type = type.BaseType)
+        {
+            info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+        }
+        return info;
     }
 
     /// <summary>

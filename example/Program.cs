@@ -175,11 +175,7 @@ public static class Program
         {
             return;
         }
-        FieldInfo field = null;
-        for (Type t = type; t != null && field == null; t = t.BaseType)
-        {
-            field = t.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-        }
+        FieldInfo field = Make.Field(type, fieldName);
         if (field == null)
         {
             Console.WriteLine("set: no field " + target + "." + fieldName);
